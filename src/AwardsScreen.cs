@@ -25,7 +25,7 @@ namespace DoubleVision
         Texture2D awardLockedTexture;
         SpriteFont ArialFont;
         List<Texture2D> awardTextures = new List<Texture2D>();
-        AwardSet myAwards = new AwardSet();
+        DoubleVision.AwardSet myAwards = new DoubleVision.AwardSet();
         int curAward = 0;
         int lastAward = 0;
 
@@ -35,7 +35,7 @@ namespace DoubleVision
         /// <summary>
         /// Constructor fills in the menu contents.
         /// </summary>
-        public AwardsScreen(AwardSet awardSet) : base("")
+        public AwardsScreen(DoubleVision.AwardSet awardSet) : base("")
         {
             DoubleVision.SetPresence(GamerPresenceMode.AtMenu);
 
@@ -77,7 +77,7 @@ namespace DoubleVision
             Texture2D ThisAward;
             // One slot is added per award entry, in order, so index i of awardTextures always
             // matches entries[i] in Draw.
-            foreach (AwardEntry entry in myAwards.entries)
+            foreach (DoubleVision.AwardEntry entry in myAwards.entries)
             {
                 // A texture that fails to load is stored as null, keeping the list aligned with
                 // the entries; Draw shows the locked image for such a slot.

@@ -157,12 +157,12 @@ namespace DoubleVision
         {
             SpriteBatch s = this.ScreenManager.SpriteBatch;
 
-            byte fade = TransitionAlpha;
+            byte fade = (byte)TransitionAlpha;
 
             // Additive blending, with the colour set to (fade,fade,fade), fades the images up from
             // black instead of through alpha. Additive blending is order-independent, so drawing
             // the fixed image last does not hide the scroll.
-            s.Begin(SpriteBlendMode.Additive);
+            s.Begin(SpriteSortMode.Deferred, BlendState.Additive);
 
             Color col = new Color(fade, fade, fade);
 

@@ -103,7 +103,7 @@ namespace DoubleVision
             }
 
             // reset time
-            if ( DoubleVision.currentGameMode == DoubleVision.game_mode.Normal )
+            if ( DoubleVision.currentGameMode == DoubleVision.game_mode.Arcade )
             {
                 // Each mode sets its own start time. In any other mode the timer is left as it is.
                 GameplayScreen.RemainingTime = 199;

@@ -236,7 +236,7 @@ namespace DoubleVision
 
         public static string LevelFilename = "Test.level";
 
-        public static string LevelPath = "Levels\\";
+        public static string LevelPath = "Levels/";
 
         public static bool LevelLoadRequested = false;
 

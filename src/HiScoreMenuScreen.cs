@@ -71,7 +71,7 @@ namespace DoubleVision {
         public override void Draw(GameTime gameTime) {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
-            // TransitionAlpha is a byte, so the integer result is two thirds of it: 255 gives 170.
+            // Integer division gives two thirds of TransitionAlpha: 255 gives 170.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
             Color CL = new Color(255, 255, 255, TransitionAlpha);

@@ -181,7 +181,7 @@ namespace DoubleVision
                                                _startPosition.Y + i * menuEntry.GetHeight(this));
                 // Entries come in from up to 256 px to the left and leave by up to 512 px. At
                 // offset 0.25 that is 64 px and 128 px.
-                if (this.ScreenState == GameStateManagement.ScreenState.TransitionOn)
+                if (this.ScreenState == ScreenState.TransitionOn)
                 {
                     position.X = position.X - transitionOffset * 256;
                 }

@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace DoubleVision
+{
+    /// <summary>
+    /// Holds the stack of screens: updates them from the top down, gives input only to the
+    /// topmost active one, and draws every screen that is not hidden.
+    /// </summary>
+    public class ScreenManager : DrawableGameComponent
+    {
+        List<GameScreen> screens = new List<GameScreen>();
+        List<GameScreen> screensToUpdate = new List<GameScreen>();
+
+        InputState input = new InputState();
+
+        Texture2D blankTexture;
+
+        bool isInitialized;
+
+        public SpriteBatch SpriteBatch { get; private set; }
+
+        public SpriteFont Font { get; private set; }
+
+        public ScreenManager(Game game)
+            : base(game)
+        {
+        }
+
+        public override void Initialize()
+        {
+            base.Initialize();
+            isInitialized = true;
+        }
+
+        protected override void LoadContent()
+        {
+            SpriteBatch = new SpriteBatch(GraphicsDevice);
+            Font = Game.Content.Load<SpriteFont>("Fonts/menufont");
+            blankTexture = new Texture2D(GraphicsDevice, 1, 1);
+            blankTexture.SetData(new[] { Color.White });
+
+            foreach (GameScreen screen in screens)
+            {
+                screen.LoadContent();
+            }
+        }
+
+        protected override void UnloadContent()
+        {
+            foreach (GameScreen screen in screens)
+            {
+                screen.UnloadContent();
+            }
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            input.Update();
+
+            // A copy, so screens can add or remove screens while they update.
+            screensToUpdate.Clear();
+            screensToUpdate.AddRange(screens);
+
+            bool otherScreenHasFocus = !Game.IsActive;
+            bool coveredByOtherScreen = false;
+
+            while (screensToUpdate.Count > 0)
+            {
+                GameScreen screen = screensToUpdate[screensToUpdate.Count - 1];
+                screensToUpdate.RemoveAt(screensToUpdate.Count - 1);
+
+                screen.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+
+                if (screen.ScreenState == ScreenState.TransitionOn || screen.ScreenState == ScreenState.Active)
+                {
+                    if (!otherScreenHasFocus)
+                    {
+                        screen.HandleInput(input);
+                        otherScreenHasFocus = true;
+                    }
+
+                    if (!screen.IsPopup)
+                    {
+                        coveredByOtherScreen = true;
+                    }
+                }
+            }
+        }
+
+        public override void Draw(GameTime gameTime)
+        {
+            foreach (GameScreen screen in screens.ToArray())
+            {
+                if (screen.ScreenState == ScreenState.Hidden)
+                    continue;
+
+                screen.Draw(gameTime);
+            }
+        }
+
+        public void AddScreen(GameScreen screen, PlayerIndex? controllingPlayer)
+        {
+            screen.ControllingPlayer = controllingPlayer;
+            screen.ScreenManager = this;
+            screen.IsExiting = false;
+
+            if (isInitialized)
+            {
+                screen.LoadContent();
+            }
+
+            screens.Add(screen);
+        }
+
+        public void RemoveScreen(GameScreen screen)
+        {
+            if (isInitialized)
+            {
+                screen.UnloadContent();
+            }
+
+            screens.Remove(screen);
+            screensToUpdate.Remove(screen);
+        }
+
+        public GameScreen[] GetScreens()
+        {
+            return screens.ToArray();
+        }
+
+        /// <summary>
+        /// Draws black over the whole viewport with the given alpha, from 0 to 255.
+        /// </summary>
+        public void FadeBackBufferToBlack(int alpha)
+        {
+            Viewport viewport = GraphicsDevice.Viewport;
+
+            SpriteBatch.Begin();
+            SpriteBatch.Draw(blankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, alpha));
+            SpriteBatch.End();
+        }
+    }
+}

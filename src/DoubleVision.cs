@@ -961,6 +961,8 @@ namespace DoubleVision
                 LevelLoadRequested = false;
             }
 
+            Sounds.Update();
+
             if (MusicReady && !MusicPlaying)
             {
                 MediaPlayer.Resume();

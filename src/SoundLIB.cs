@@ -120,6 +120,12 @@ namespace DoubleVision
             
         }
 
+        //Lets the engine advance its cues once a frame, so finished cues report IsStopped
+        public void Update()
+        {
+            audioEngine.Update();
+        }
+
         //Return the Cue of particular sound called SoundName
         public Cue GetCue(string SoundName)
         {

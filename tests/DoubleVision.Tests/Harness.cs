@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -145,14 +146,18 @@ namespace DoubleVision.Tests
             TopScreen.HandleInput(input);
         }
 
+        public static IList<MenuEntry> Entries(MenuScreen menu)
+        {
+            return (IList<MenuEntry>)typeof(MenuScreen).GetProperty("MenuEntries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+        }
+
         /// <summary>
         /// Moves the menu selection onto the entry with that text and selects it.
         /// </summary>
         public static void Choose(string text)
         {
             MenuScreen menu = (MenuScreen)TopScreen;
-            var entries = (System.Collections.Generic.IList<MenuEntry>)typeof(MenuScreen)
-                .GetProperty("MenuEntries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+            IList<MenuEntry> entries = Entries(menu);
             int index = entries.ToList().FindIndex(e => e.Text.StartsWith(text));
             Assert.True(index >= 0 && entries[index].Selectable, text);
             menu.selectedEntry = index;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -12,11 +11,6 @@ namespace DoubleVision.Tests
 {
     public class MenuTests
     {
-        static IList<MenuEntry> Entries(MenuScreen menu)
-        {
-            return (IList<MenuEntry>)typeof(MenuScreen).GetProperty("MenuEntries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
-        }
-
         [Fact]
         public void TrialUsesFixedLevelsAndSellsAfterLevelFiveUntilBought()
         {

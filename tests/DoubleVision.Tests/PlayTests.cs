@@ -61,6 +61,12 @@ namespace DoubleVision.Tests
             });
         }
 
+        static void RunOutOfTime()
+        {
+            GameplayScreen.RemainingTime = 0.01f;
+            Step(0.5, 6);
+        }
+
         [Fact]
         public void LosingOnTimeOffersAContinueThenTheLoseScreen()
         {
@@ -70,8 +76,7 @@ namespace DoubleVision.Tests
                 int boxes = DoubleVision.currentLevel.Coords.Count;
                 Mark(play, OnScreen(DoubleVision.currentLevel.Coords[0]));
 
-                GameplayScreen.RemainingTime = 0.01f;
-                Step(0.5, 6);
+                RunOutOfTime();
                 Assert.True(DoubleVision.GameLost);
                 Choose("Continue");
                 Assert.Equal(0, GameplayScreen.players[0].continues);
@@ -79,16 +84,14 @@ namespace DoubleVision.Tests
                 Assert.Equal(boxes, DoubleVision.currentLevel.Coords.Count);
                 Assert.Equal(199, GameplayScreen.RemainingTime);
 
-                GameplayScreen.RemainingTime = 0.01f;
-                Step(0.5, 6);
+                RunOutOfTime();
                 Assert.IsType<LoseMenuScreen>(TopScreen);
                 Choose("Return to main menu");
                 Step(0.1, 6);
                 Assert.NotNull(Top<MainMenuScreen>());
 
                 StartMode("Arcade mode");
-                GameplayScreen.RemainingTime = 0.01f;
-                Step(0.5, 6);
+                RunOutOfTime();
                 Assert.IsType<ContinueMenuScreen>(TopScreen);
                 Choose("Return to main menu");
                 Step(0.1, 6);

@@ -17,6 +17,11 @@ namespace DoubleVision
 
         public StorageDevice Device { get; private set; }
 
+        bool DeviceIsConnected
+        {
+            get { return Device != null && Device.IsConnected; }
+        }
+
         public event EventHandler<StorageDeviceEventArgs> DeviceSelectorCanceled;
         public event EventHandler<StorageDeviceEventArgs> DeviceDisconnected;
 
@@ -35,9 +40,7 @@ namespace DoubleVision
 
         public override void Update(GameTime gameTime)
         {
-            bool deviceIsConnected = Device != null && Device.IsConnected;
-
-            if (deviceWasConnected && !deviceIsConnected)
+            if (deviceWasConnected && !DeviceIsConnected)
             {
                 Raise(DeviceDisconnected);
             }
@@ -45,10 +48,9 @@ namespace DoubleVision
             {
                 showDeviceSelector = false;
                 Guide.BeginShowStorageDeviceSelector(DeviceSelected, null);
-                deviceIsConnected = Device != null && Device.IsConnected;
             }
 
-            deviceWasConnected = deviceIsConnected;
+            deviceWasConnected = DeviceIsConnected;
 
             base.Update(gameTime);
         }

@@ -125,9 +125,11 @@ namespace Microsoft.Xna.Framework.GamerServices
 
             public object AsyncState { get; private set; }
 
+            static readonly ManualResetEvent completed = new ManualResetEvent(true);
+
             public WaitHandle AsyncWaitHandle
             {
-                get { return new ManualResetEvent(true); }
+                get { return completed; }
             }
 
             public bool CompletedSynchronously

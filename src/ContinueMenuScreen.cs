@@ -30,6 +30,11 @@ namespace DoubleVision
             bgTexture = content.Load<Texture2D>( @"MenuGraphics\continue" );
         }
 
+        public override void UnloadContent()
+        {
+            content.Unload();
+        }
+
 		/// <summary>
 		/// No title text; the loaded picture acts as the heading. The lose sound plays when the
 		/// screen is built, not when it appears.
@@ -146,8 +151,7 @@ namespace DoubleVision
             // stays faintly visible.
             this.ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2/3);
 
-            // A new SpriteBatch is made on every draw; ScreenManager.SpriteBatch is not used here.
-            SpriteBatch spriteBatch = new SpriteBatch(this.ScreenManager.GraphicsDevice);
+            SpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
             spriteBatch.Begin();
             spriteBatch.Draw(bgTexture, DoubleVision.fullScreen, Color.White);
             spriteBatch.End();

@@ -287,10 +287,10 @@ namespace DoubleVision
                             if (PointATimer <= 0)
                             {
                                 // Queued points are paid in steps so the score visibly counts up,
-                                // one step every 0.1 s. Above 500 pending the step is 1000; a
+                                // one step every 0.1 s. From 1000 pending the step is 1000; a
                                 // single 500 find pays as 100 ×5.
                                 int increment = 1000;
-                                if (PointsRemaining <= 500)
+                                if (PointsRemaining < 1000)
                                 {
                                     increment = 100;
                                 }
@@ -775,7 +775,7 @@ namespace DoubleVision
                             // The hint button area starts right after the "Hints: " label under
                             // the picture and grows with the number of hints held. With no hints
                             // the block is skipped, so CursorOverHint stays false.
-                            Rectangle HintBoundingBox = new Rectangle((int)x, imageRectangleDestination.Bottom, (int)(x + (players[0].RemainingHints * (HintIcon.Width / 2))), (int)(imageRectangleDestination.Bottom + DoubleVision.Font_Large.MeasureString("A").Y));
+                            Rectangle HintBoundingBox = new Rectangle((int)x, imageRectangleDestination.Bottom, (int)(players[0].RemainingHints * (HintIcon.Width / 2)), (int)DoubleVision.Font_Large.MeasureString("A").Y);
                             if (cursorPosition.X > HintBoundingBox.Left && cursorPosition.X < HintBoundingBox.Right &&
                                 cursorPosition.Y > HintBoundingBox.Top && cursorPosition.Y < HintBoundingBox.Bottom)
                             {
@@ -881,7 +881,7 @@ namespace DoubleVision
                                     x += imageRectangleDestination.Left + 64;
                                     //offset X for the string "Hints: "
                                     x += DoubleVision.Font_Large.MeasureString("Hints: ").X;
-                                    Rectangle HintBoundingBox = new Rectangle((int)x, imageRectangleDestination.Bottom, (int)(x + (players[0].RemainingHints * (HintIcon.Width / 2))), (int)(imageRectangleDestination.Bottom + DoubleVision.Font_Large.MeasureString("A").Y));
+                                    Rectangle HintBoundingBox = new Rectangle((int)x, imageRectangleDestination.Bottom, (int)(players[0].RemainingHints * (HintIcon.Width / 2)), (int)DoubleVision.Font_Large.MeasureString("A").Y);
                                     if (cursor2Position.X > HintBoundingBox.Left && cursor2Position.X < HintBoundingBox.Right &&
                                         cursor2Position.Y > HintBoundingBox.Top && cursor2Position.Y < HintBoundingBox.Bottom)
                                     {
@@ -2274,7 +2274,7 @@ namespace DoubleVision
                         counter3++;
                     }
 
-                    if (input.CurrentKeyboardStates[x].IsKeyDown(Keys.X) || input.CurrentGamePadStates[x].Buttons.X == ButtonState.Pressed)
+                    if (input.IsNewKeyPress(Keys.X, (PlayerIndex)x) || input.IsNewButtonPress(Buttons.X, (PlayerIndex)x))
                     {
                         DoubleVision.onlineHighscores.SetNewScore(DoubleVision.controllingPlayer[0], players[0].Score, "");
                     }

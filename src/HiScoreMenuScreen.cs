@@ -195,6 +195,7 @@ namespace DoubleVision {
                 }
             }
             else {
+                modeEntry.Selected -= OnCancel;
                 modeEntry.Selected += OnCancel;
             }
 

@@ -36,6 +36,11 @@ namespace DoubleVision
                 bgTexture = content.Load<Texture2D>("MenuGraphics\\lose");
             }
 
+            public override void UnloadContent()
+            {
+                content.Unload();
+            }
+
         /// <summary>
         /// Starts true so the first Update makes the one save request, then turns it off.
         /// </summary>
@@ -143,7 +148,7 @@ namespace DoubleVision
 
             // Darken down any other screens that were drawn beneath the popup.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
-            SpriteBatch s = new SpriteBatch(ScreenManager.GraphicsDevice);
+            SpriteBatch s = ScreenManager.SpriteBatch;
             s.Begin();
             s.Draw(bgTexture, DoubleVision.fullScreen, Color.White);
             s.End();

@@ -155,9 +155,9 @@ namespace DoubleVision
             MenuEntries[0].Text = "Cursor sensitivity: " + DoubleVision.cursorSensitivity;
             MenuEntries[1].Text = "Sound: " + (DoubleVision.SoundON ? "on" : "off");
             MenuEntries[2].Text = "Music: " + (DoubleVision.MusicON ? "on" : "off");
-            // Shown as whole tenths. A float sum such as 0.7 can be stored a bit under it and then
-            // display as 6.
-            MenuEntries[3].Text = "Music volume: " + (int)(DoubleVision.MusicVolume*10);
+            // Shown as whole tenths, rounded, since a float sum such as 0.7 can be stored a bit
+            // under it.
+            MenuEntries[3].Text = "Music volume: " + (int)System.Math.Round(DoubleVision.MusicVolume*10);
             MenuEntries[4].Text = "Rumble: " + (DoubleVision.rumbleON ? "on" : "off");
             MenuEntries[5].Text = "Background: " + displayName;
             

@@ -30,6 +30,11 @@ namespace DoubleVision
             bgTexture = content.Load<Texture2D>("SellScreen");
         }
 
+        public override void UnloadContent()
+        {
+            content.Unload();
+        }
+
 
 
         /// <summary>
@@ -133,7 +138,7 @@ namespace DoubleVision
 
             // Darken down any other screens that were drawn beneath the popup.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
-            SpriteBatch s = new SpriteBatch(ScreenManager.GraphicsDevice);
+            SpriteBatch s = ScreenManager.SpriteBatch;
             s.Begin();
             s.Draw(bgTexture, DoubleVision.fullScreen, Color.White);
             s.End();

@@ -31,6 +31,11 @@ namespace DoubleVision
 
         }
 
+        public override void UnloadContent()
+        {
+            content.Unload();
+        }
+
         /// <summary>
         /// Constructor.
         /// </summary>
@@ -61,7 +66,7 @@ namespace DoubleVision
 
         public override void Draw(GameTime gameTime)
         {
-            SpriteBatch spriteBatch = new SpriteBatch(ScreenManager.GraphicsDevice);
+            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             spriteBatch.Begin();
             spriteBatch.Draw(bgTexture, DoubleVision.fullScreen, Color.White);

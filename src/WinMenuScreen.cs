@@ -58,6 +58,11 @@ namespace DoubleVision
             bgTexture = content.Load<Texture2D>("MenuGraphics\\win");
             
         }
+
+        public override void UnloadContent()
+        {
+            content.Unload();
+        }
         
 
         void quitEntrySelected(object sender, EventArgs e)
@@ -106,7 +111,7 @@ namespace DoubleVision
             // The backdrop is darkened to two thirds of the transition alpha, so 255 gives 170.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            SpriteBatch spriteBatch = new SpriteBatch(ScreenManager.GraphicsDevice);
+            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             spriteBatch.Begin();
             spriteBatch.Draw(bgTexture, DoubleVision.fullScreen, Color.White);

@@ -96,6 +96,20 @@ namespace DoubleVision.Tests
                 Game.Step(seconds);
         }
 
+        static readonly FieldInfo resources = typeof(Microsoft.Xna.Framework.Graphics.GraphicsDevice).GetField("_resources", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>
+        /// How many more graphics resources the device holds after the screen is drawn three times.
+        /// </summary>
+        public static int ResourcesAddedDrawing(GameScreen screen)
+        {
+            List<WeakReference> held = (List<WeakReference>)resources.GetValue(Game.GraphicsDevice);
+            int before = held.Count;
+            for (int i = 0; i < 3; i++)
+                screen.Draw(new GameTime());
+            return held.Count - before;
+        }
+
         static readonly FieldInfo shouldExit = typeof(Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
 
         /// <summary>

@@ -27,6 +27,7 @@ namespace DoubleVision.Tests
                 DoubleVision.ResetGame = true;
                 Step();
                 Assert.NotNull(Top<SellScreen>());
+                Assert.True(ResourcesAddedDrawing(Top<SellScreen>()) <= 0);
                 Assert.Equal(DoubleVision.allLevels[62].imageSet, DoubleVision.currentLevel.imageSet);
 
                 ToMainMenu(bought: true);

@@ -36,20 +36,15 @@ namespace DoubleVision.Tests
                 Assert.Equal(new[] { left, new Rectangle(left.X + 512, left.Y, left.Width, left.Height) }, GameplayScreen.foundCoords);
                 Assert.Equal(boxes - 2, DoubleVision.currentLevel.Coords.Count);
                 Assert.Equal(500, GameplayScreen.PointsRemaining);
-                Step(0.1, 20);
-                Assert.Equal(500, GameplayScreen.players[0].Score);
 
-                float time = GameplayScreen.RemainingTime;
-                Mark(play, FreeSpot());
-                Assert.Equal(30, GameplayScreen.TimeToDeduct);
-                Assert.Equal(300, GameplayScreen.PointsToDeduct);
-                Step(0.02, 60);
-                Assert.Equal(200, GameplayScreen.players[0].Score);
-                Assert.True(time - GameplayScreen.RemainingTime >= 30);
-
+                // The next find comes while the first still pays out; the queue ends at exactly
+                // zero, so the win is seen.
                 FindAll(play);
-                while (!DoubleVision.GameWon)
+                Assert.InRange(GameplayScreen.PointsRemaining, 600, 900);
+                for (int i = 0; i < 150 && !DoubleVision.GameWon; i++)
                     Step(0.02);
+                Assert.True(DoubleVision.GameWon);
+                Assert.Equal(500 * boxes / 2, GameplayScreen.players[0].Score);
                 int bonus = GameplayScreen.PointsRemaining;
                 Assert.InRange(bonus, 10 * (int)GameplayScreen.RemainingTime - 100, 10 * (int)GameplayScreen.RemainingTime + 10);
                 int score = GameplayScreen.players[0].Score;
@@ -58,6 +53,14 @@ namespace DoubleVision.Tests
                 Assert.NotEqual(firstLevel, DoubleVision.currentLevel.imageSet);
                 Assert.Equal(score + bonus, GameplayScreen.players[0].Score);
                 Assert.InRange(GameplayScreen.RemainingTime, 185, 199);
+
+                float time = GameplayScreen.RemainingTime;
+                Mark(play, FreeSpot());
+                Assert.Equal(30, GameplayScreen.TimeToDeduct);
+                Assert.Equal(300, GameplayScreen.PointsToDeduct);
+                Step(0.02, 60);
+                Assert.Equal(score + bonus - 300, GameplayScreen.players[0].Score);
+                Assert.True(time - GameplayScreen.RemainingTime >= 30);
             });
         }
 
@@ -78,6 +81,7 @@ namespace DoubleVision.Tests
 
                 RunOutOfTime();
                 Assert.True(DoubleVision.GameLost);
+                Assert.True(ResourcesAddedDrawing(TopScreen) <= 0);
                 Choose("Continue");
                 Assert.Equal(0, GameplayScreen.players[0].continues);
                 Assert.Equal(5000, GameplayScreen.PointsToDeduct);
@@ -86,6 +90,7 @@ namespace DoubleVision.Tests
 
                 RunOutOfTime();
                 Assert.IsType<LoseMenuScreen>(TopScreen);
+                Assert.True(ResourcesAddedDrawing(TopScreen) <= 0);
                 Choose("Return to main menu");
                 Step(0.1, 6);
                 Assert.NotNull(Top<MainMenuScreen>());
@@ -163,6 +168,7 @@ namespace DoubleVision.Tests
                 Assert.Equal(3, GameplayScreen.players[0].RemainingHints);
                 Assert.NotNull(Top<WinMenuScreen>());
                 Assert.IsType<MessageBoxScreen>(TopScreen);
+                Assert.True(ResourcesAddedDrawing(Top<WinMenuScreen>()) <= 0);
                 Assert.Equal(play.p1Count > play.p2Count, GameplayScreen.DefeatedP2);
                 GameplayScreen.player2active = false;
             });
@@ -195,6 +201,12 @@ namespace DoubleVision.Tests
                 play.HandleInput(Keys(Microsoft.Xna.Framework.Input.Keys.X));
                 Assert.StartsWith("Tester: 987654 at ", DoubleVision._Data[0]);
                 Assert.Equal("Network highscores", DoubleVision._Instructions);
+
+                int submitted = DoubleVision.onlineHighscores.GetHighscores(new Highscore[100]);
+                InputState held = Keys(Microsoft.Xna.Framework.Input.Keys.X);
+                held.LastKeyboardStates[(int)DoubleVision.controllingPlayer[0]] = held.CurrentKeyboardStates[(int)DoubleVision.controllingPlayer[0]];
+                play.HandleInput(held);
+                Assert.Equal(submitted, DoubleVision.onlineHighscores.GetHighscores(new Highscore[100]));
             });
         }
     }

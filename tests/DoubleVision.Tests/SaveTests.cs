@@ -48,6 +48,9 @@ namespace DoubleVision.Tests
                 HiScoreMenuScreen screen = Assert.IsType<HiScoreMenuScreen>(TopScreen);
                 FieldInfo highlighted = typeof(HiScoreMenuScreen).GetField("highlightedScores", BindingFlags.NonPublic | BindingFlags.Instance);
                 Assert.Equal(new[] { 40, 0 }, (List<int>)highlighted.GetValue(screen));
+                Step(0.1, 3);
+                Delegate selected = (Delegate)typeof(MenuEntry).GetField("Selected", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Entries(screen)[0]);
+                Assert.Single(selected.GetInvocationList());
 
                 ToMainMenu(bought: true);
                 Choose("Highscores");

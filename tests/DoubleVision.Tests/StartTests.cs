@@ -26,6 +26,7 @@ namespace DoubleVision.Tests
                 Step(0.5, 3);
                 Assert.True(DoubleVision.splashDone);
                 Assert.IsType<StartupScreen>(TopScreen);
+                Assert.True(ResourcesAddedDrawing(TopScreen) <= 0);
 
                 Press(Pad(PlayerIndex.Two, Buttons.A));
                 Assert.Equal(PlayerIndex.Two, DoubleVision.controllingPlayer[0]);

@@ -167,8 +167,7 @@ namespace DoubleVision
             selectedTexture = content.Load<Texture2D>("Selected");
 
             /********************************/
-            Texture2D BG = null;
-            BG = content.Load<Texture2D>("DoubleVision/background");
+            Texture2D BG = content.Load<Texture2D>("DoubleVision/background");
             Backgrounds.Add(BG);
 
             BG = content.Load<Texture2D>("DoubleVision/background2");
@@ -251,7 +250,7 @@ namespace DoubleVision
             {
                 // Viewport.Height / 480 is integer division, so scale is a whole number. For
                 // example, 720 / 480 gives 1.
-                scale = (float)(this.ScreenManager.GraphicsDevice.Viewport.Height / 480);
+                scale = this.ScreenManager.GraphicsDevice.Viewport.Height / 480;
 
                 //if the stage is not being reset
                 if (!DoubleVision.ResetGame)
@@ -260,11 +259,11 @@ namespace DoubleVision
                     if (!DoubleVision.GameWon && !DoubleVision.GameLost)
                     {
                         //constrain the bounds of the cursor
-                        cursorPosition = Vector2.Clamp(cursorPosition, new Vector2((float)DoubleVision.fullScreen.Left, (float)DoubleVision.fullScreen.Top), new Vector2((float)DoubleVision.fullScreen.Right, (float)DoubleVision.fullScreen.Bottom));
-                        cursor2Position = Vector2.Clamp(cursor2Position, new Vector2((float)DoubleVision.fullScreen.Left, (float)DoubleVision.fullScreen.Top), new Vector2((float)DoubleVision.fullScreen.Right, (float)DoubleVision.fullScreen.Bottom));
+                        cursorPosition = Vector2.Clamp(cursorPosition, new Vector2(DoubleVision.fullScreen.Left, DoubleVision.fullScreen.Top), new Vector2(DoubleVision.fullScreen.Right, DoubleVision.fullScreen.Bottom));
+                        cursor2Position = Vector2.Clamp(cursor2Position, new Vector2(DoubleVision.fullScreen.Left, DoubleVision.fullScreen.Top), new Vector2(DoubleVision.fullScreen.Right, DoubleVision.fullScreen.Bottom));
 
                         //keep track of total game time
-                        gameTimer += 1.0f * (float)((double)elapsedTime / 1000.0);
+                        gameTimer += (float)(elapsedTime / 1000.0);
 
                         if (DoubleVision.currentGameMode == DoubleVision.game_mode.Arcade || DoubleVision.currentGameMode == DoubleVision.game_mode.PuzzleJunk)
                         {
@@ -273,7 +272,7 @@ namespace DoubleVision
                             {
                                 // The clock stops at exactly zero so the lose test below sees
                                 // RemainingTime <= 0 and the display never shows a negative value.
-                                RemainingTime -= 1.0f * (float)((double)elapsedTime / 1000.0);
+                                RemainingTime -= (float)(elapsedTime / 1000.0);
                             }
                             else
                             {
@@ -321,7 +320,7 @@ namespace DoubleVision
                             }
                             else
                             {
-                                PointATimer -= 1.0f * (float)((double)elapsedTime / 1000.0);
+                                PointATimer -= (float)(elapsedTime / 1000.0);
                             }
                         }
 
@@ -361,7 +360,7 @@ namespace DoubleVision
                             }
                             else
                             {
-                                PointDTimer -= 1.0f * (float)((double)elapsedTime / 1000.0);
+                                PointDTimer -= (float)(elapsedTime / 1000.0);
                             }
 
                             // Score is clamped at zero after each deduction step.
@@ -414,7 +413,7 @@ namespace DoubleVision
                             }
                             else
                             {
-                                TimeDTimer -= 1.0f * (float)((double)elapsedTime / 1000.0);
+                                TimeDTimer -= (float)(elapsedTime / 1000.0);
                             }
 
                             if (RemainingTime < 0f)
@@ -437,7 +436,7 @@ namespace DoubleVision
                             }
                             else
                             {
-                                HintTimer -= 1.0f * (float)((double)elapsedTime / 1000.0);
+                                HintTimer -= (float)(elapsedTime / 1000.0);
                             }
                         }
 
@@ -451,7 +450,7 @@ namespace DoubleVision
                                 // Time bonus is 10 points per remaining second. With 42.7 s left,
                                 // 427 points are queued. The GameWon block then drains them while
                                 // counting the timer down.
-                                PointsRemaining += (int)((float)10 * RemainingTime);
+                                PointsRemaining += (int)(10 * RemainingTime);
                             }
                         }
 
@@ -481,7 +480,7 @@ namespace DoubleVision
                         // screen is already up, so it is not added again.
                         if (WaitForMeTimer > 0)
                         {
-                            WaitForMeTimer -= 1.0f * (float)((double)elapsedTime / 1000.0);
+                            WaitForMeTimer -= (float)(elapsedTime / 1000.0);
                             // Stepping below zero snaps to exactly 0. That lets the next Update
                             // take the == 0 branch, and the marker lists are cleared once.
                             if (WaitForMeTimer < 0)
@@ -591,7 +590,7 @@ namespace DoubleVision
                                     }
                                     else
                                     {
-                                        PointATimer -= 1.0f * (float)((double)elapsedTime / 1000.0);
+                                        PointATimer -= (float)(elapsedTime / 1000.0);
                                     }
                                 }
                             }
@@ -705,20 +704,8 @@ namespace DoubleVision
                                         offset *= -1f;
                                     }
 
-                                    //primary coordinate
-                                    float colX = R.X;
-                                    float colY = R.Y;
-                                    float colW = R.Width;
-                                    float colH = R.Height;
-
-                                    //secondary coordinate
-                                    float colX2 = R.X + offset;
-                                    float colY2 = R.Y;
-                                    float colW2 = R.Width;
-                                    float colH2 = R.Height;
-
                                     //alter the rectangles according to offset
-                                    Rectangle R3 = new Rectangle((int)colX2, (int)colY2, (int)colW2, (int)colH2);
+                                    Rectangle R3 = new Rectangle((int)(R.X + offset), R.Y, R.Width, R.Height);
 
                                     if (leftSide)
                                     {
@@ -775,7 +762,7 @@ namespace DoubleVision
                             // The hint button area starts right after the "Hints: " label under
                             // the picture and grows with the number of hints held. With no hints
                             // the block is skipped, so CursorOverHint stays false.
-                            Rectangle HintBoundingBox = new Rectangle((int)x, imageRectangleDestination.Bottom, (int)(players[0].RemainingHints * (HintIcon.Width / 2)), (int)DoubleVision.Font_Large.MeasureString("A").Y);
+                            Rectangle HintBoundingBox = new Rectangle((int)x, imageRectangleDestination.Bottom, players[0].RemainingHints * (HintIcon.Width / 2), (int)DoubleVision.Font_Large.MeasureString("A").Y);
                             if (cursorPosition.X > HintBoundingBox.Left && cursorPosition.X < HintBoundingBox.Right &&
                                 cursorPosition.Y > HintBoundingBox.Top && cursorPosition.Y < HintBoundingBox.Bottom)
                             {
@@ -820,20 +807,8 @@ namespace DoubleVision
                                                 offset *= -1f;
                                             }
 
-                                            //primary coordinate
-                                            float colX = R.X;
-                                            float colY = R.Y;
-                                            float colW = R.Width;
-                                            float colH = R.Height;
-
-                                            //secondary coordinate
-                                            float colX2 = R.X + offset;
-                                            float colY2 = R.Y;
-                                            float colW2 = R.Width;
-                                            float colH2 = R.Height;
-
                                             //alter the rectangles according to offset
-                                            Rectangle R3 = new Rectangle((int)colX2, (int)colY2, (int)colW2, (int)colH2);
+                                            Rectangle R3 = new Rectangle((int)(R.X + offset), R.Y, R.Width, R.Height);
 
                                             if (leftSide)
                                             {
@@ -881,7 +856,7 @@ namespace DoubleVision
                                     x += imageRectangleDestination.Left + 64;
                                     //offset X for the string "Hints: "
                                     x += DoubleVision.Font_Large.MeasureString("Hints: ").X;
-                                    Rectangle HintBoundingBox = new Rectangle((int)x, imageRectangleDestination.Bottom, (int)(players[0].RemainingHints * (HintIcon.Width / 2)), (int)DoubleVision.Font_Large.MeasureString("A").Y);
+                                    Rectangle HintBoundingBox = new Rectangle((int)x, imageRectangleDestination.Bottom, players[0].RemainingHints * (HintIcon.Width / 2), (int)DoubleVision.Font_Large.MeasureString("A").Y);
                                     if (cursor2Position.X > HintBoundingBox.Left && cursor2Position.X < HintBoundingBox.Right &&
                                         cursor2Position.Y > HintBoundingBox.Top && cursor2Position.Y < HintBoundingBox.Bottom)
                                     {
@@ -1112,12 +1087,7 @@ namespace DoubleVision
                 #region Particle System
                 #endregion
 
-                float textHeight = 0f;
-                textHeight = DoubleVision.Font_Large.MeasureString("A").Y;
-                float smalltextHeight = 0f;
-                smalltextHeight = DoubleVision.Font_Small.MeasureString("A").Y;
-                float micrtextHeight = 0f;
-                micrtextHeight = DoubleVision.Font_Hud_Small.MeasureString("A").Y;
+                float textHeight = DoubleVision.Font_Large.MeasureString("A").Y;
 
                 //display the non-easy stuffz.....
                 #region
@@ -1777,7 +1747,7 @@ namespace DoubleVision
                     // Next's upper bound is exclusive, so this picks dv_song2 to dv_song6. The
                     // clamp to 0–6 does not change that range.
                     int value = random.Next(2, 7);
-                    value = (int)MathHelper.Clamp((float)value, 0f, 6f);
+                    value = (int)MathHelper.Clamp(value, 0f, 6f);
                     songName = String.Format("Music\\dv_song{0}", value);
                     DoubleVision.BackgroundMusic = content.Load<Song>(songName);
                     MediaPlayer.Volume = DoubleVision.MusicVolume;
@@ -2270,8 +2240,6 @@ namespace DoubleVision
                     {
                         Highscore[] highScores = new Highscore[10];
                         DoubleVision.onlineHighscores.GetHighscores(highScores);
-                        int counter3 = -1;
-                        counter3++;
                     }
 
                     if (input.IsNewKeyPress(Keys.X, (PlayerIndex)x) || input.IsNewButtonPress(Buttons.X, (PlayerIndex)x))
@@ -2854,9 +2822,7 @@ namespace DoubleVision
             // only for that font.
             Vector2 font = DoubleVision.Font_Menu.MeasureString(message);
 
-            Vector2 t = (screenSize - font) / 2;
-
-            return t;
+            return (screenSize - font) / 2;
         }
 
 
@@ -2876,9 +2842,7 @@ namespace DoubleVision
             Vector2 Font = font.MeasureString(message);
 
             // Centers the string measured in the given font on the viewport.
-            Vector2 t = (screenSize / 2) - (Font / 2);
-
-            return t;
+            return (screenSize / 2) - (Font / 2);
         }
         #endregion
     }

@@ -398,7 +398,7 @@ namespace DoubleVision
                 // some strange error related to guide visibility
             }
             int idx = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < InputState.MaxInputs; i++)
             {
                 if (controllingPlayer[i] == e.Gamer.PlayerIndex)
                 {
@@ -433,7 +433,7 @@ namespace DoubleVision
         void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)
         {
             int idx = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < InputState.MaxInputs; i++)
             {
                 if (controllingPlayer[i] == e.Gamer.PlayerIndex)
                 {

@@ -1289,11 +1289,11 @@ namespace DoubleVision
 
                         for (int i = 0; i < players[0].RemainingHints; i++)
                         {
-                            Vector2 Buffer = new Vector2(x + (i * (HintIcon.Width / 2)), imageRectangleDestination.Bottom);
+                            Vector2 iconPosition = new Vector2(x + (i * (HintIcon.Width / 2)), imageRectangleDestination.Bottom);
                             // Each hint icon is drawn twice, first as a black copy offset 2 px as
                             // a shadow, then in white.
-                            spriteBatch.Draw(HintIconButton, Buffer + new Vector2(2f, 2f), new Rectangle(0, 0, 128, 128), Color.Black, 0f, new Vector2(), 0.5f, SpriteEffects.None, 0);
-                            spriteBatch.Draw(HintIconButton, Buffer, new Rectangle(0, 0, 128, 128), Color.White, 0f, new Vector2(), 0.5f, SpriteEffects.None, 0);
+                            spriteBatch.Draw(HintIconButton, iconPosition + new Vector2(2f, 2f), new Rectangle(0, 0, 128, 128), Color.Black, 0f, new Vector2(), 0.5f, SpriteEffects.None, 0);
+                            spriteBatch.Draw(HintIconButton, iconPosition, new Rectangle(0, 0, 128, 128), Color.White, 0f, new Vector2(), 0.5f, SpriteEffects.None, 0);
                         }
                     }
                 }
@@ -2049,7 +2049,7 @@ namespace DoubleVision
             
             if (input.PauseGame)
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < InputState.MaxInputs; i++)
                 {
                     GamePad.SetVibration(DoubleVision.controllingPlayer[i], 0f, 0f);
                 }
@@ -2100,7 +2100,7 @@ namespace DoubleVision
                     {
                         {
                             PlayerIndex iIndex = PlayerIndex.One;
-                            for (int i = 0; i < 4; i++)
+                            for (int i = 0; i < InputState.MaxInputs; i++)
                             {
                                 switch (i)
                                 {
@@ -2183,18 +2183,18 @@ namespace DoubleVision
                             {
                                 DoubleVision.controllingPlayer[1] = newPlayer;
 
-                                SignedInGamer g = Gamer.SignedInGamers[DoubleVision.controllingPlayer[1]];
+                                SignedInGamer gamer = Gamer.SignedInGamers[DoubleVision.controllingPlayer[1]];
 
-                                if (g == null)
+                                if (gamer == null)
                                 {
                                     Guide.ShowSignIn(1, false); //Require online and auto show UI  
                                 }
                                 else
                                 {
-                                    GamerProfile GP = g.GetProfile();
+                                    GamerProfile profile = gamer.GetProfile();
 
-                                    DoubleVision.playerName[1] = g.Gamertag;
-                                    DoubleVision.playerPic[1] = GP.GamerPicture;
+                                    DoubleVision.playerName[1] = gamer.Gamertag;
+                                    DoubleVision.playerPic[1] = profile.GamerPicture;
 
                                     if (players.Count > 1)
                                     {
@@ -2224,59 +2224,58 @@ namespace DoubleVision
                 {
                     // Each Player in list order reads the controller assigned to the same slot in
                     // controllingPlayer.
-                    int x = (int)DoubleVision.controllingPlayer[counter];
+                    int padIndex = (int)DoubleVision.controllingPlayer[counter];
 
-                    //right stick
-                    bool isRightStickRight = false;
-                    bool isRightStickLeft = false;
-                    bool isRightStickUp = false;
-                    bool isRightStickDown = false;
+                    //directions held
+                    bool movingRight = false;
+                    bool movingLeft = false;
+                    bool movingUp = false;
+                    bool movingDown = false;
 
-                    bool performAHint = false;
+                    bool pressedA = false;
 
                     // Y fetches up to 10 online high scores; X submits player one's score with an
                     // empty name.
-                    if (input.CurrentKeyboardStates[x].IsKeyDown(Keys.Y) || input.CurrentGamePadStates[x].Buttons.Y == ButtonState.Pressed)
+                    if (input.CurrentKeyboardStates[padIndex].IsKeyDown(Keys.Y) || input.CurrentGamePadStates[padIndex].Buttons.Y == ButtonState.Pressed)
                     {
                         Highscore[] highScores = new Highscore[10];
                         DoubleVision.onlineHighscores.GetHighscores(highScores);
                     }
 
-                    if (input.IsNewKeyPress(Keys.X, (PlayerIndex)x) || input.IsNewButtonPress(Buttons.X, (PlayerIndex)x))
+                    if (input.IsNewKeyPress(Keys.X, (PlayerIndex)padIndex) || input.IsNewButtonPress(Buttons.X, (PlayerIndex)padIndex))
                     {
                         DoubleVision.onlineHighscores.SetNewScore(DoubleVision.controllingPlayer[0], players[0].Score, "");
                     }
 
-                    // Keys, D-pad and the left stick all set the same direction flags. The names
-                    // say right stick, but the left stick's sign is read.
-                    if (input.CurrentKeyboardStates[x].IsKeyDown(Keys.Left) || input.CurrentGamePadStates[x].DPad.Left == ButtonState.Pressed || input.CurrentGamePadStates[x].ThumbSticks.Left.X < 0)
+                    // Keys, D-pad and the left stick all set the same direction flags.
+                    if (input.CurrentKeyboardStates[padIndex].IsKeyDown(Keys.Left) || input.CurrentGamePadStates[padIndex].DPad.Left == ButtonState.Pressed || input.CurrentGamePadStates[padIndex].ThumbSticks.Left.X < 0)
                     {
-                        isRightStickLeft = true;
+                        movingLeft = true;
                     }
 
-                    if (input.CurrentKeyboardStates[x].IsKeyDown(Keys.Right) || input.CurrentGamePadStates[x].DPad.Right == ButtonState.Pressed || input.CurrentGamePadStates[x].ThumbSticks.Left.X > 0)
+                    if (input.CurrentKeyboardStates[padIndex].IsKeyDown(Keys.Right) || input.CurrentGamePadStates[padIndex].DPad.Right == ButtonState.Pressed || input.CurrentGamePadStates[padIndex].ThumbSticks.Left.X > 0)
                     {
-                        isRightStickRight = true;
+                        movingRight = true;
                     }
 
-                    if (input.CurrentKeyboardStates[x].IsKeyDown(Keys.Up) || input.CurrentGamePadStates[x].DPad.Up == ButtonState.Pressed || input.CurrentGamePadStates[x].ThumbSticks.Left.Y > 0)
+                    if (input.CurrentKeyboardStates[padIndex].IsKeyDown(Keys.Up) || input.CurrentGamePadStates[padIndex].DPad.Up == ButtonState.Pressed || input.CurrentGamePadStates[padIndex].ThumbSticks.Left.Y > 0)
                     {
-                        isRightStickUp = true;
+                        movingUp = true;
                     }
 
-                    if (input.CurrentKeyboardStates[x].IsKeyDown(Keys.Down) || input.CurrentGamePadStates[x].DPad.Down == ButtonState.Pressed || input.CurrentGamePadStates[x].ThumbSticks.Left.Y < 0)
+                    if (input.CurrentKeyboardStates[padIndex].IsKeyDown(Keys.Down) || input.CurrentGamePadStates[padIndex].DPad.Down == ButtonState.Pressed || input.CurrentGamePadStates[padIndex].ThumbSticks.Left.Y < 0)
                     {
-                        isRightStickDown = true;
+                        movingDown = true;
                     }
 
                 
                         // A counts only on the frame it goes from released to pressed, so holding
                         // it marks once.
-                        if (input.CurrentGamePadStates[x].Buttons.A == ButtonState.Pressed)
+                        if (input.CurrentGamePadStates[padIndex].Buttons.A == ButtonState.Pressed)
                         {
-                            if (input.LastGamePadStates[x].Buttons.A == ButtonState.Released)
+                            if (input.LastGamePadStates[padIndex].Buttons.A == ButtonState.Released)
                             {
-                                performAHint = true;
+                                pressedA = true;
                             }
                         }
 
@@ -2286,7 +2285,7 @@ namespace DoubleVision
 
                                 //PLAYER 1
                                 #region
-                                if (performAHint == true)
+                                if (pressedA == true)
                                 {
                                     // A press does one of three things, tried in this order: mark
                                     // a box under the cursor, spend a hint from the hint button,
@@ -2381,29 +2380,29 @@ namespace DoubleVision
 
                                 }
                                 //allow the use of a hint NOW!
-                                bool performedHintBySelection = false;
-                                bool performedHintByBumper = false;
+                                bool performedHintByButton = false;
+                                bool performedHintByKey = false;
 
                                 // Y, or the Y key, spends a hint directly without pointing at the
                                 // button. It is edge-detected so a held button spends only one.
-                                if (input.CurrentGamePadStates[x].Buttons.Y == ButtonState.Pressed)
+                                if (input.CurrentGamePadStates[padIndex].Buttons.Y == ButtonState.Pressed)
                                 {
-                                    if (input.LastGamePadStates[x].Buttons.Y == ButtonState.Released)
+                                    if (input.LastGamePadStates[padIndex].Buttons.Y == ButtonState.Released)
                                     {
-                                        performedHintBySelection = true;
+                                        performedHintByButton = true;
                                     }
                                 }
 
-                                if (input.CurrentKeyboardStates[x].IsKeyDown(Keys.Y) && input.LastKeyboardStates[x].IsKeyUp(Keys.Y))
+                                if (input.CurrentKeyboardStates[padIndex].IsKeyDown(Keys.Y) && input.LastKeyboardStates[padIndex].IsKeyUp(Keys.Y))
                                 {
-                                    performedHintByBumper = true;
+                                    performedHintByKey = true;
                                 }
 
                                 if (!ShowAHint)
                                 {
                                     if (players[0].RemainingHints > 0)
                                     {
-                                        if (performedHintBySelection || performedHintByBumper)
+                                        if (performedHintByButton || performedHintByKey)
                                         {
                                             players[0].RemainingHints--;
                                             usedAHint = true;
@@ -2419,22 +2418,22 @@ namespace DoubleVision
                                 }
 
                                 //left stick
-                                float leftStickX = input.CurrentGamePadStates[x].ThumbSticks.Left.X;
-                                float leftStickY = input.CurrentGamePadStates[x].ThumbSticks.Left.Y;
+                                float leftStickX = input.CurrentGamePadStates[padIndex].ThumbSticks.Left.X;
+                                float leftStickY = input.CurrentGamePadStates[padIndex].ThumbSticks.Left.Y;
 
-                                bool isRightStick = false;
+                                bool isLeftStick = false;
                                 if (leftStickX != 0f || leftStickY != 0f)
                                 {
-                                    isRightStick = true;
+                                    isLeftStick = true;
                                 }
 
                                 // Speed is in pixels per millisecond. For example, sensitivity 5
                                 // gives 0.5 px/ms, about 8 px in a 16 ms frame.
                                 float incrementAmt = DoubleVision.cursorSensitivity * 0.1f;
 
-                                if (isRightStickLeft)
+                                if (movingLeft)
                                 {
-                                    if (isRightStick)
+                                    if (isLeftStick)
                                     {
                                         // With the stick, its signed deflection sets direction and
                                         // speed, so the same line serves left and right. Without
@@ -2447,9 +2446,9 @@ namespace DoubleVision
                                     }
                                 }
 
-                                if (isRightStickRight)
+                                if (movingRight)
                                 {
-                                    if (isRightStick)
+                                    if (isLeftStick)
                                     {
                                         cursorPosition.X += leftStickX * incrementAmt * (float)elapsedTime;
                                     }
@@ -2459,9 +2458,9 @@ namespace DoubleVision
                                     }
                                 }
 
-                                if (isRightStickUp)
+                                if (movingUp)
                                 {
-                                    if (isRightStick)
+                                    if (isLeftStick)
                                     {
                                         // Stick Y is positive upward while screen Y grows
                                         // downward, so it is subtracted.
@@ -2473,9 +2472,9 @@ namespace DoubleVision
                                     }
                                 }
 
-                                if (isRightStickDown)
+                                if (movingDown)
                                 {
-                                    if (isRightStick)
+                                    if (isLeftStick)
                                     {
                                         cursorPosition.Y -= leftStickY * incrementAmt * (float)elapsedTime;
                                     }
@@ -2493,7 +2492,7 @@ namespace DoubleVision
 
                                 //PLAYER 2
                                 #region
-                                if (performAHint == true)
+                                if (pressedA == true)
                                 {
                                     if (Cursor2OverObject == true)
                                     {
@@ -2572,27 +2571,27 @@ namespace DoubleVision
 
                                 }
                                 //allow the use of a hint NOW!
-                                performedHintBySelection = false;
-                                performedHintByBumper = false;
+                                performedHintByButton = false;
+                                performedHintByKey = false;
 
-                                if (input.CurrentGamePadStates[x].Buttons.Y == ButtonState.Pressed)
+                                if (input.CurrentGamePadStates[padIndex].Buttons.Y == ButtonState.Pressed)
                                 {
-                                    if (input.LastGamePadStates[x].Buttons.Y == ButtonState.Released)
+                                    if (input.LastGamePadStates[padIndex].Buttons.Y == ButtonState.Released)
                                     {
-                                        performedHintBySelection = true;
+                                        performedHintByButton = true;
                                     }
                                 }
 
-                                if (input.CurrentKeyboardStates[x].IsKeyDown(Keys.Y) && input.LastKeyboardStates[x].IsKeyUp(Keys.Y))
+                                if (input.CurrentKeyboardStates[padIndex].IsKeyDown(Keys.Y) && input.LastKeyboardStates[padIndex].IsKeyUp(Keys.Y))
                                 {
-                                    performedHintByBumper = true;
+                                    performedHintByKey = true;
                                 }
 
                                 if (!ShowAHint)
                                 {
                                     if (players[0].RemainingHints > 0)
                                     {
-                                        if (performedHintBySelection || performedHintByBumper)
+                                        if (performedHintByButton || performedHintByKey)
                                         {
                                             players[0].RemainingHints--;
                                             usedAHint = true;
@@ -2608,20 +2607,20 @@ namespace DoubleVision
                                 }
 
                                 //left stick
-                                leftStickX = input.CurrentGamePadStates[x].ThumbSticks.Left.X;
-                                leftStickY = input.CurrentGamePadStates[x].ThumbSticks.Left.Y;
+                                leftStickX = input.CurrentGamePadStates[padIndex].ThumbSticks.Left.X;
+                                leftStickY = input.CurrentGamePadStates[padIndex].ThumbSticks.Left.Y;
 
-                                isRightStick = false;
+                                isLeftStick = false;
                                 if (leftStickX != 0f || leftStickY != 0f)
                                 {
-                                    isRightStick = true;
+                                    isLeftStick = true;
                                 }
 
                                 incrementAmt = DoubleVision.cursorSensitivity * 0.1f;
 
-                                if (isRightStickLeft)
+                                if (movingLeft)
                                 {
-                                    if (isRightStick)
+                                    if (isLeftStick)
                                     {
                                         cursor2Position.X += leftStickX * incrementAmt * (float)elapsedTime;
                                     }
@@ -2631,9 +2630,9 @@ namespace DoubleVision
                                     }
                                 }
 
-                                if (isRightStickRight)
+                                if (movingRight)
                                 {
-                                    if (isRightStick)
+                                    if (isLeftStick)
                                     {
                                         cursor2Position.X += leftStickX * incrementAmt * (float)elapsedTime;
                                     }
@@ -2643,9 +2642,9 @@ namespace DoubleVision
                                     }
                                 }
 
-                                if (isRightStickUp)
+                                if (movingUp)
                                 {
-                                    if (isRightStick)
+                                    if (isLeftStick)
                                     {
                                         cursor2Position.Y -= leftStickY * incrementAmt * (float)elapsedTime;
                                     }
@@ -2655,9 +2654,9 @@ namespace DoubleVision
                                     }
                                 }
 
-                                if (isRightStickDown)
+                                if (movingDown)
                                 {
-                                    if (isRightStick)
+                                    if (isLeftStick)
                                     {
                                         cursor2Position.Y -= leftStickY * incrementAmt * (float)elapsedTime;
                                     }
@@ -2689,19 +2688,19 @@ namespace DoubleVision
                                 {
                                     case 0:
 
-                                        if (isRightStickLeft)
+                                        if (movingLeft)
                                         {
                                             cursorPosition.X += 16f;
                                         }
-                                        else if (isRightStickRight)
+                                        else if (movingRight)
                                         {
                                             cursorPosition.X -= 16f;
                                         }
-                                        else if (isRightStickUp)
+                                        else if (movingUp)
                                         {
                                             cursorPosition.Y += 16f;
                                         }
-                                        else if (isRightStickDown)
+                                        else if (movingDown)
                                         {
                                             cursorPosition.Y -= 16f;
                                         }
@@ -2709,19 +2708,19 @@ namespace DoubleVision
 
                                     case 1:
 
-                                        if (isRightStickLeft)
+                                        if (movingLeft)
                                         {
                                             cursor2Position.X += 16f;
                                         }
-                                        else if (isRightStickRight)
+                                        else if (movingRight)
                                         {
                                             cursor2Position.X -= 16f;
                                         }
-                                        else if (isRightStickUp)
+                                        else if (movingUp)
                                         {
                                             cursor2Position.Y += 16f;
                                         }
-                                        else if (isRightStickDown)
+                                        else if (movingDown)
                                         {
                                             cursor2Position.Y -= 16f;
                                         }

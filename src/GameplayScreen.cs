@@ -1558,33 +1558,33 @@ namespace DoubleVision
 
             // Every saved Player field is copied into arrays sized to the current player count.
             // The list is then rebuilt, and the values are copied back by position.
-            bool[] C1 = new bool[players.Count];
-            bool[] C2 = new bool[players.Count];
-            bool[] C3 = new bool[players.Count];
-            bool[] C4 = new bool[players.Count];
-            bool[] C5 = new bool[players.Count];
-            bool[] C6 = new bool[players.Count];
-            bool[] C7 = new bool[players.Count];
-            bool[] C8 = new bool[players.Count];
-            bool[] C9 = new bool[players.Count];
-            bool[] C10 = new bool[players.Count];
-            bool[] C11 = new bool[players.Count];
-            bool[] C12 = new bool[players.Count];
-            bool[] C13 = new bool[players.Count];
-            bool[] C14 = new bool[players.Count];
-            bool[] C15 = new bool[players.Count];
-            bool[] C16 = new bool[players.Count];
-            bool[] C17 = new bool[players.Count];
+            bool[] completedArcade = new bool[players.Count];
+            bool[] completedArcadeWithoutHints = new bool[players.Count];
+            bool[] completedFreeplay = new bool[players.Count];
+            bool[] completedFreeplayWithoutHints = new bool[players.Count];
+            bool[] completedPuzzleJunk = new bool[players.Count];
+            bool[] achievedPocketChange = new bool[players.Count];
+            bool[] achievedGrandMaster = new bool[players.Count];
+            bool[] achievedTimeChallenge = new bool[players.Count];
+            bool[] achievedPuzzleJunker = new bool[players.Count];
+            bool[] achievedDoubleVision = new bool[players.Count];
+            bool[] achievedFreeplayJunkie = new bool[players.Count];
+            bool[] achievedJuggler = new bool[players.Count];
+            bool[] achievedGamer = new bool[players.Count];
+            bool[] achievedHead2Head = new bool[players.Count];
+            bool[] achievedMoneyBags = new bool[players.Count];
+            bool[] achievedSeeker = new bool[players.Count];
+            bool[] achievedDetermination = new bool[players.Count];
 
-            int[] A = new int[players.Count];
-            int[] A1 = new int[players.Count];
-            int[] A2 = new int[players.Count];
-            int[] A3 = new int[players.Count];
-            int[] A4 = new int[players.Count];
-            int[] A5 = new int[players.Count];
-            int[] A6 = new int[players.Count];
-            int[] A7 = new int[players.Count];
-            int[] A8 = new int[players.Count];
+            int[] continues = new int[players.Count];
+            int[] bonusCounters = new int[players.Count];
+            int[] scores = new int[players.Count];
+            int[] lastScores = new int[players.Count];
+            int[] remainingHints = new int[players.Count];
+            int[] arcadeWinCounts = new int[players.Count];
+            int[] freeplayWinCounts = new int[players.Count];
+            int[] puzzleJunkWinCounts = new int[players.Count];
+            int[] secondsPlayed = new int[players.Count];
 
             if (players != null)
             {
@@ -1592,34 +1592,34 @@ namespace DoubleVision
                 foreach (Player P in players)
                 {
                     i++;
-                    A[i] = P.continues;
+                    continues[i] = P.continues;
 
-                    A1[i] = P.bonusCounter;
-                    A2[i] = P.Score;
-                    A3[i] = P.lastScore;
-                    A4[i] = P.RemainingHints;
+                    bonusCounters[i] = P.bonusCounter;
+                    scores[i] = P.Score;
+                    lastScores[i] = P.lastScore;
+                    remainingHints[i] = P.RemainingHints;
 
-                    A5[i] = P.Arcade_Win_Count;
-                    A6[i] = P.Freeplay_Win_Count;
-                    A7[i] = P.PuzzleJunk_Win_Count;
-                    A8[i] = P.Seconds_Played;
-                    C1[i] = P.Completed_Arcade;
-                    C2[i] = P.Completed_ArcadeWithoutHints;
-                    C3[i] = P.Completed_Freeplay;
-                    C4[i] = P.Completed_FreeplayWithoutHints;
-                    C5[i] = P.Completed_PuzzleJunk;
-                    C6[i] = P.Achievement_PocketChange;
-                    C7[i] = P.Achievement_GrandMaster;
-                    C8[i] = P.Achievement_TimeChallenge;
-                    C9[i] = P.Achievement_PuzzleJunker;
-                    C10[i] = P.Achievement_DoubleVision;
-                    C11[i] = P.Achievement_FreeplayJunkie;
-                    C12[i] = P.Achievement_Juggler;
-                    C13[i] = P.Achievement_Gamer;
-                    C14[i] = P.Achievement_Head2Head;
-                    C15[i] = P.Achievement_MoneyBags;
-                    C16[i] = P.Achievement_Seeker;
-                    C17[i] = P.Achievement_Determination;
+                    arcadeWinCounts[i] = P.Arcade_Win_Count;
+                    freeplayWinCounts[i] = P.Freeplay_Win_Count;
+                    puzzleJunkWinCounts[i] = P.PuzzleJunk_Win_Count;
+                    secondsPlayed[i] = P.Seconds_Played;
+                    completedArcade[i] = P.Completed_Arcade;
+                    completedArcadeWithoutHints[i] = P.Completed_ArcadeWithoutHints;
+                    completedFreeplay[i] = P.Completed_Freeplay;
+                    completedFreeplayWithoutHints[i] = P.Completed_FreeplayWithoutHints;
+                    completedPuzzleJunk[i] = P.Completed_PuzzleJunk;
+                    achievedPocketChange[i] = P.Achievement_PocketChange;
+                    achievedGrandMaster[i] = P.Achievement_GrandMaster;
+                    achievedTimeChallenge[i] = P.Achievement_TimeChallenge;
+                    achievedPuzzleJunker[i] = P.Achievement_PuzzleJunker;
+                    achievedDoubleVision[i] = P.Achievement_DoubleVision;
+                    achievedFreeplayJunkie[i] = P.Achievement_FreeplayJunkie;
+                    achievedJuggler[i] = P.Achievement_Juggler;
+                    achievedGamer[i] = P.Achievement_Gamer;
+                    achievedHead2Head[i] = P.Achievement_Head2Head;
+                    achievedMoneyBags[i] = P.Achievement_MoneyBags;
+                    achievedSeeker[i] = P.Achievement_Seeker;
+                    achievedDetermination[i] = P.Achievement_Determination;
                 }
                 players.Clear();
             }
@@ -1641,14 +1641,14 @@ namespace DoubleVision
                 counter++;
                 // A player added beyond the old count (player 2 joining) has no saved slot and
                 // keeps new-Player defaults.
-                if (A.Length > counter)
+                if (continues.Length > counter)
                 {
-                    P.continues = A[counter];
-                    P.bonusCounter = A1[counter];
+                    P.continues = continues[counter];
+                    P.bonusCounter = bonusCounters[counter];
                     // useLastPlayerScore restores lastScore instead of the running score. It is
                     // cleared right after, so this applies to one reset only.
-                    P.Score = (DoubleVision.useLastPlayerScore ? A3[counter] : A2[counter]);
-                    P.lastScore = (DoubleVision.useLastPlayerScore ? A3[counter] : A2[counter]);
+                    P.Score = (DoubleVision.useLastPlayerScore ? lastScores[counter] : scores[counter]);
+                    P.lastScore = (DoubleVision.useLastPlayerScore ? lastScores[counter] : scores[counter]);
                     // Freeplay refills hints to 3 on every level. The other modes carry the count
                     // over.
                     if (DoubleVision.currentGameMode == DoubleVision.game_mode.Freeplay)
@@ -1657,31 +1657,31 @@ namespace DoubleVision
                     }
                     else
                     {
-                        P.RemainingHints = A4[counter];
+                        P.RemainingHints = remainingHints[counter];
                     }
 
-                    P.Arcade_Win_Count = A5[counter];
-                    P.Freeplay_Win_Count = A6[counter];
-                    P.PuzzleJunk_Win_Count = A7[counter];
-                    P.Seconds_Played = A8[counter];
+                    P.Arcade_Win_Count = arcadeWinCounts[counter];
+                    P.Freeplay_Win_Count = freeplayWinCounts[counter];
+                    P.PuzzleJunk_Win_Count = puzzleJunkWinCounts[counter];
+                    P.Seconds_Played = secondsPlayed[counter];
 
-                    P.Completed_Arcade = C1[counter];
-                    P.Completed_ArcadeWithoutHints = C2[counter];
-                    P.Completed_Freeplay = C3[counter];
-                    P.Completed_FreeplayWithoutHints = C4[counter];
-                    P.Completed_PuzzleJunk = C5[counter];
-                    P.Achievement_PocketChange = C6[counter];
-                    P.Achievement_GrandMaster = C7[counter];
-                    P.Achievement_TimeChallenge = C8[counter];
-                    P.Achievement_PuzzleJunker = C9[counter];
-                    P.Achievement_DoubleVision = C10[counter];
-                    P.Achievement_FreeplayJunkie = C11[counter];
-                    P.Achievement_Juggler = C12[counter];
-                    P.Achievement_Gamer = C13[counter];
-                    P.Achievement_Head2Head = C14[counter];
-                    P.Achievement_MoneyBags = C15[counter];
-                    P.Achievement_Seeker = C16[counter];
-                    P.Achievement_Determination = C17[counter];
+                    P.Completed_Arcade = completedArcade[counter];
+                    P.Completed_ArcadeWithoutHints = completedArcadeWithoutHints[counter];
+                    P.Completed_Freeplay = completedFreeplay[counter];
+                    P.Completed_FreeplayWithoutHints = completedFreeplayWithoutHints[counter];
+                    P.Completed_PuzzleJunk = completedPuzzleJunk[counter];
+                    P.Achievement_PocketChange = achievedPocketChange[counter];
+                    P.Achievement_GrandMaster = achievedGrandMaster[counter];
+                    P.Achievement_TimeChallenge = achievedTimeChallenge[counter];
+                    P.Achievement_PuzzleJunker = achievedPuzzleJunker[counter];
+                    P.Achievement_DoubleVision = achievedDoubleVision[counter];
+                    P.Achievement_FreeplayJunkie = achievedFreeplayJunkie[counter];
+                    P.Achievement_Juggler = achievedJuggler[counter];
+                    P.Achievement_Gamer = achievedGamer[counter];
+                    P.Achievement_Head2Head = achievedHead2Head[counter];
+                    P.Achievement_MoneyBags = achievedMoneyBags[counter];
+                    P.Achievement_Seeker = achievedSeeker[counter];
+                    P.Achievement_Determination = achievedDetermination[counter];
 
                     //current player can save
                     if (DoubleVision.CanPlayerSave(DoubleVision.controllingPlayer[0]))

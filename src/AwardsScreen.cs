@@ -74,7 +74,6 @@ namespace DoubleVision
             awardLockedTexture = content.Load<Texture2D>("Awards/award-locked");
             ArialFont = content.Load<SpriteFont>("Fonts/gamefont_large");
 
-            Texture2D ThisAward;
             // One slot is added per award entry, in order, so index i of awardTextures always
             // matches entries[i] in Draw.
             foreach (DoubleVision.AwardEntry entry in myAwards.entries)
@@ -83,13 +82,11 @@ namespace DoubleVision
                 // the entries; Draw shows the locked image for such a slot.
                 try
                 {
-                    ThisAward = content.Load<Texture2D>(entry.texture);
-                    awardTextures.Add(ThisAward);
+                    awardTextures.Add(content.Load<Texture2D>(entry.texture));
                 }
                 catch
                 {
-                    ThisAward = null;
-                    awardTextures.Add(ThisAward);
+                    awardTextures.Add(null);
                 }
             }
 
@@ -157,8 +154,8 @@ namespace DoubleVision
             // 768, 144.
             int gridWidth = (int)(86f * scaleFactor);
             int gridHeight = (int)(74f * scaleFactor);
-            int gridTop = (int)(512f * scaleFactor);
-            int gridLeft = (int)(96f * scaleFactor);
+            int gridLeft = (int)(512f * scaleFactor);
+            int gridTop = (int)(96f * scaleFactor);
 
             //BACKGROUND
 
@@ -177,7 +174,7 @@ namespace DoubleVision
                 spriteBatch.Draw(
                 (myAwards.entries[i].unLocked) ? thisAwardTexture : awardLockedTexture,
                 new Vector2(
-                (float)(gridTop + awardX * gridWidth), (float)(gridLeft + awardY * gridHeight)),
+                gridLeft + awardX * gridWidth, gridTop + awardY * gridHeight),
                 new Rectangle(0, 0, 64, 64), 
                 color, 0.0f, 
                 new Vector2(17.0f, 17.0f), scaleFactor, SpriteEffects.None, 0.0f);
@@ -185,7 +182,7 @@ namespace DoubleVision
                     spriteBatch.Draw(
                 awardLockedTexture,
                 new Vector2(
-                (float)(gridTop + awardX * gridWidth), (float)(gridLeft + awardY * gridHeight)),
+                gridLeft + awardX * gridWidth, gridTop + awardY * gridHeight),
                 new Rectangle(0, 0, 64, 64),
                 color, 0.0f, 
                 new Vector2(17.0f, 17.0f), scaleFactor, SpriteEffects.None, 0.0f);
@@ -216,7 +213,7 @@ namespace DoubleVision
 
             spriteBatch.Draw(awardSelector,
                 new Vector2(
-                (float)(gridTop + awardX * gridWidth), (float)(gridLeft + awardY * gridHeight)),
+                gridLeft + awardX * gridWidth, gridTop + awardY * gridHeight),
                 new Rectangle(0, 0, 64, 64),
                 color, 0.0f,
                 new Vector2(17.0f, 17.0f), scaleFactor, SpriteEffects.None, 0.0f);
@@ -225,16 +222,16 @@ namespace DoubleVision
             // give a drop shadow.
             spriteBatch.DrawString(ArialFont, myAwards.owner, new Vector2(50f*scaleFactor, 200f * scaleFactor), Color.Black);
             spriteBatch.DrawString(ArialFont, myAwards.owner, new Vector2(51f * scaleFactor, 201f * scaleFactor), Color.White);
-            string huh = "[LOCKED]  ";
-            Color huh2 = Color.Red;
+            string statusText = "[LOCKED]  ";
+            Color statusColor = Color.Red;
             if(myAwards.entries[curAward].unLocked)
-            {huh = "[unlocked]"; huh2 = Color.Green;}
+            {statusText = "[unlocked]"; statusColor = Color.Green;}
 
-            spriteBatch.DrawString(ArialFont, huh, new Vector2(50f * scaleFactor, 250f * scaleFactor), Color.Black);
-            spriteBatch.DrawString(ArialFont, huh, new Vector2(50f * scaleFactor, 251f * scaleFactor), huh2);
+            spriteBatch.DrawString(ArialFont, statusText, new Vector2(50f * scaleFactor, 250f * scaleFactor), Color.Black);
+            spriteBatch.DrawString(ArialFont, statusText, new Vector2(50f * scaleFactor, 251f * scaleFactor), statusColor);
             // The status width is scaled by 0.7 before the name is placed after it, so the name's
             // offset is 1.5 times 0.7 of the measured width.
-            Vector2 tsize = ArialFont.MeasureString(huh)*0.7f;
+            Vector2 tsize = ArialFont.MeasureString(statusText)*0.7f;
 
             spriteBatch.DrawString(ArialFont, myAwards.entries[curAward].name, new Vector2((50f + tsize.X) * scaleFactor, 250f * scaleFactor), Color.Black);
             spriteBatch.DrawString(ArialFont, myAwards.entries[curAward].name, new Vector2((51f + tsize.X) * scaleFactor, 251f * scaleFactor), Color.Yellow);
@@ -242,8 +239,8 @@ namespace DoubleVision
             // Line height comes from the first description line, scaled by 0.76, and is reused for
             // lines two to four so they keep equal spacing.
             tsize = ArialFont.MeasureString(myAwards.entries[curAward].descriptionLine1)*0.76f;
-            spriteBatch.DrawString(ArialFont, myAwards.entries[curAward].descriptionLine1, new Vector2(50f * scaleFactor, (250f + tsize.Y*1f) * scaleFactor), Color.Black);
-            spriteBatch.DrawString(ArialFont, myAwards.entries[curAward].descriptionLine1, new Vector2(51f * scaleFactor, (251f + tsize.Y * 1f) * scaleFactor), Color.White);
+            spriteBatch.DrawString(ArialFont, myAwards.entries[curAward].descriptionLine1, new Vector2(50f * scaleFactor, (250f + tsize.Y) * scaleFactor), Color.Black);
+            spriteBatch.DrawString(ArialFont, myAwards.entries[curAward].descriptionLine1, new Vector2(51f * scaleFactor, (251f + tsize.Y) * scaleFactor), Color.White);
 
             spriteBatch.DrawString(ArialFont, myAwards.entries[curAward].descriptionLine2, new Vector2(50f * scaleFactor, (250f + tsize.Y * 2f) * scaleFactor), Color.Black);
             spriteBatch.DrawString(ArialFont, myAwards.entries[curAward].descriptionLine2, new Vector2(51f * scaleFactor, (251f + tsize.Y * 2f) * scaleFactor), Color.White);

@@ -121,19 +121,19 @@ namespace DoubleVision
         /// <summary>
         /// Updates the scrolling... thingy image
         /// </summary>
-        public void UpdateX(float deltaY)
+        public void UpdateX(float deltaX)
         {
             // Wraps modulo the texture width. Float % keeps the sign of the left side, so a
             // negative total stays in (-width, 0]. For example, width 512 with X=510 and a delta
             // of 5 gives 3.
             vScroll = false;
-            screenpos.X += deltaY;
+            screenpos.X += deltaX;
             screenpos.X = screenpos.X % scrollingTexture.Width;
         }
-        public void UpdateY(float deltaX)
+        public void UpdateY(float deltaY)
         {
             vScroll = true;
-            screenpos.Y += deltaX;
+            screenpos.Y += deltaY;
             screenpos.Y = screenpos.Y % scrollingTexture.Height;
         }
         

@@ -29,7 +29,7 @@ namespace DoubleVision {
         /// <summary>
         /// canChangeMode enables left and right switching between Arcade and PuzzleJunk.
         /// </summary>
-        public HiScoreMenuScreen(DoubleVision.HighScoreData HighScoreData, Boolean canChangeMode, List<Int32> scoresToHighlight, List<String> namesToHighlight)
+        public HiScoreMenuScreen(DoubleVision.HighScoreData highScoreData, Boolean canChangeMode, List<Int32> scoresToHighlight, List<String> namesToHighlight)
             : base("") {
 
             _canChangeMode = canChangeMode;
@@ -43,7 +43,7 @@ namespace DoubleVision {
             modeEntry.Selected += OnCancel;
             MenuEntries.Add(modeEntry);
             IsPopup = true;
-            data = HighScoreData;
+            data = highScoreData;
             MenuEntries[0].Text = "Single player";
         }
 
@@ -74,10 +74,10 @@ namespace DoubleVision {
             // Integer division gives two thirds of TransitionAlpha: 255 gives 170.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            Color CL = new Color(255, 255, 255, TransitionAlpha);
+            Color backgroundColor = new Color(255, 255, 255, TransitionAlpha);
 
             spriteBatch.Begin();
-            spriteBatch.Draw(backgroundTexture, DoubleVision.fullScreen, CL);
+            spriteBatch.Draw(backgroundTexture, DoubleVision.fullScreen, backgroundColor);
 
 
             // Draw each menu entry in turn.
@@ -90,8 +90,8 @@ namespace DoubleVision {
             for (int i = 0; i < data.Count; i++) {
                 bool isSelected = false;
                 if(highlightedScores != null && highlitedNames != null)
-                foreach (Int32 I in highlightedScores) {
-                    if (I == (Int32)data.Score[i]) {
+                foreach (Int32 score in highlightedScores) {
+                    if (score == data.Score[i]) {
                         foreach (String str in highlitedNames) {
                             if (alreadyAppearedNames.Count == 0) {
                                 if (str == data.PlayerName[i]) {
@@ -166,7 +166,7 @@ namespace DoubleVision {
                 Vector2 titleTextPosition = new Vector2();
                 // Centred on the full screen width; e.g. 1280 wide with 300 pixels of text gives X
                 // 490. Y sits 56 pixels below the safe area's top.
-                titleTextPosition.X = (float)(DoubleVision.fullScreen.Width / 2 - titleTextSize.X / 2);
+                titleTextPosition.X = DoubleVision.fullScreen.Width / 2 - titleTextSize.X / 2;
                 titleTextPosition.Y = DoubleVision.safeBounds.Top + 48 + 8;
 
                 spriteBatch.DrawString(

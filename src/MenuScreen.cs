@@ -133,14 +133,14 @@ namespace DoubleVision
             // entry counting from index 0.
             if (menuEntries.Count > 0) 
             {
-                bool flag = menuEntries[selectedEntry].Selectable;
+                bool foundSelectable = menuEntries[selectedEntry].Selectable;
 
                 for (int i = 0; i < menuEntries.Count; i++)
                 {
-                    if(!flag)
+                    if(!foundSelectable)
                     {
-                        flag = menuEntries[i].Selectable;
-                        if (flag)
+                        foundSelectable = menuEntries[i].Selectable;
+                        if (foundSelectable)
                         {
                             selectedEntry = i;
                         }

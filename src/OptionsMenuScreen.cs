@@ -37,8 +37,8 @@ namespace DoubleVision
 
             MenuEntry musicMenuEntry = new MenuEntry(string.Empty);
             musicMenuEntry.DropShadow = true;
-            MenuEntry playMusicMenuEntry = new MenuEntry(string.Empty);
-            playMusicMenuEntry.DropShadow = true;
+            MenuEntry musicVolumeMenuEntry = new MenuEntry(string.Empty);
+            musicVolumeMenuEntry.DropShadow = true;
 
             MenuEntry rumbleEntry = new MenuEntry( string.Empty );
             rumbleEntry.DropShadow = true;
@@ -52,7 +52,7 @@ namespace DoubleVision
             cursorSensitivityEntry.Selected += cursorSensitivityEntrySelected;
             soundMenuEntry.Selected += soundEntrySelected;
             musicMenuEntry.Selected += musicEntrySelected;
-            playMusicMenuEntry.Selected += musicVolumeEntrySelected;
+            musicVolumeMenuEntry.Selected += musicVolumeEntrySelected;
             rumbleEntry.Selected += rumbleEntrySelected;
             backgroundEntry.Selected += backgroundEntrySelected;
             backMenuEntry.Selected += backEntrySelected;
@@ -62,7 +62,7 @@ namespace DoubleVision
             MenuEntries.Add( cursorSensitivityEntry );
             MenuEntries.Add( soundMenuEntry );
             MenuEntries.Add( musicMenuEntry );
-            MenuEntries.Add( playMusicMenuEntry );
+            MenuEntries.Add( musicVolumeMenuEntry );
             MenuEntries.Add( rumbleEntry );
             MenuEntries.Add( backgroundEntry );
             MenuEntries.Add( backMenuEntry );

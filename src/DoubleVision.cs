@@ -334,7 +334,6 @@ namespace DoubleVision
             {
                 count = onlineHighscores.GetHighscores(hs);
             }
-            HighscoreComponent.NameFromPlayer(controllingPlayer[0]);
             for (int i = 0; i != count; ++i)
             {
                 _Data[i] = string.Format("{0}: {1} at {2} {3}", hs[i].Gamer, hs[i].Score, hs[i].When, hs[i].Message);
@@ -1111,7 +1110,7 @@ namespace DoubleVision
             {
                 // insert new score in slot and push
                 // everything down after that point.
-                for (int i = scoreData.Count - 1; i > 0 + playerPosition; --i)
+                for (int i = scoreData.Count - 1; i > playerPosition; --i)
                 {
                     scoreData.PlayerName[i] = scoreData.PlayerName[i - 1];
                     scoreData.Score[i] = scoreData.Score[i - 1];

@@ -206,9 +206,9 @@ namespace DoubleVision
         void helpEntrySelected(object sender, EventArgs e)
         {
             // The help pages are pushed last to first so "Controls" ends on top and is seen first.
-            ScreenManager.AddScreen(new HelpScreen(170f*1, "Controls3"), DoubleVision.controllingPlayer[0]);
-            ScreenManager.AddScreen(new HelpScreen(125f*1, "Controls2"), DoubleVision.controllingPlayer[0]);
-            ScreenManager.AddScreen(new HelpScreen(45f*1,"Controls"), DoubleVision.controllingPlayer[0]);
+            ScreenManager.AddScreen(new HelpScreen(170f, "Controls3"), DoubleVision.controllingPlayer[0]);
+            ScreenManager.AddScreen(new HelpScreen(125f, "Controls2"), DoubleVision.controllingPlayer[0]);
+            ScreenManager.AddScreen(new HelpScreen(45f,"Controls"), DoubleVision.controllingPlayer[0]);
         }
 
         /// <summary>
@@ -318,10 +318,9 @@ namespace DoubleVision
 
         private void MessageBoxAccepted(object sender, EventArgs e)
         {
-            PlayerIndex? controllingPlayerN = ControllingPlayer;
-            // Only the first controlling player may act on the box; a null ControllingPlayer is
-            // turned away by HasValue.
-            if ((controllingPlayerN.GetValueOrDefault() == DoubleVision.controllingPlayer[0]) && (controllingPlayerN.HasValue))
+            // Only the first controlling player may act on the box; a null ControllingPlayer never
+            // matches.
+            if (ControllingPlayer == DoubleVision.controllingPlayer[0])
             {
                 // Opens the system sign-in for one profile, online accounts not required; the
                 // popup flag is cleared so the warning can return if saving is still not possible.
@@ -333,8 +332,7 @@ namespace DoubleVision
         private void MessageBoxCanceled(object sender, EventArgs e)
         {
 
-            PlayerIndex? controllingPlayerN = ControllingPlayer;
-            if ((controllingPlayerN.GetValueOrDefault() == DoubleVision.controllingPlayer[0]) && (controllingPlayerN.HasValue))
+            if (ControllingPlayer == DoubleVision.controllingPlayer[0])
             {
                 // Declining records the choice so Update stops showing the warning.
                 DoubleVision.DoNotSave = true;
@@ -348,8 +346,7 @@ namespace DoubleVision
         /// </summary>
         protected override void OnCancel()
         {
-            PlayerIndex? controllingPlayerN = ControllingPlayer;
-            if ((controllingPlayerN.GetValueOrDefault() == DoubleVision.controllingPlayer[0]) && (controllingPlayerN.HasValue))
+            if (ControllingPlayer == DoubleVision.controllingPlayer[0])
             {
                 const string message = "Are you sure you want to quit?";
                 MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen(message);

@@ -55,7 +55,7 @@ namespace DoubleVision
         }
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            double delta = gameTime.ElapsedGameTime.TotalMilliseconds;;
+            double delta = gameTime.ElapsedGameTime.TotalMilliseconds;
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
             // Played on the first Update rather than in the constructor, and never again.
             if (!soundPlayed)

@@ -31,14 +31,14 @@ namespace DoubleVision
             int vOffset = 40;
             
             int i = 0;
-            MenuEntry text = new MenuEntry(line1, new Vector2(100, vStart + (vOffset * i)));
-            text.Selectable = false;
-            text.DropShadow = true;
+            MenuEntry text_line1 = new MenuEntry(line1, new Vector2(100, vStart + (vOffset * i)));
+            text_line1.Selectable = false;
+            text_line1.DropShadow = true;
             i++;
             
-            MenuEntry _text = new MenuEntry(line2, new Vector2(100, vStart + ( vOffset * i )));
-            _text.Selectable = false;
-            _text.DropShadow = true;
+            MenuEntry text_line2 = new MenuEntry(line2, new Vector2(100, vStart + ( vOffset * i )));
+            text_line2.Selectable = false;
+            text_line2.DropShadow = true;
             i++;
             
             MenuEntry text_time = new MenuEntry(line3, new Vector2(100, vStart + (vOffset * i)));
@@ -61,20 +61,20 @@ namespace DoubleVision
             text_blank.Selectable = false;
             
             // This is the only selectable entry, so it is the one that gets focus.
-            MenuEntry text2 = new MenuEntry("Continue...", new Vector2(610, 350));
-            text2.DropShadow = true;
+            MenuEntry continueEntry = new MenuEntry("Continue...", new Vector2(610, 350));
+            continueEntry.DropShadow = true;
 
             // Hook up menu event handlers.
-            text2.Selected += OnCancel;
+            continueEntry.Selected += OnCancel;
 
             // Add entries to the menu.
             MenuEntries.Add(text_blank);
-            MenuEntries.Add(text);
-            MenuEntries.Add(_text);
+            MenuEntries.Add(text_line1);
+            MenuEntries.Add(text_line2);
             MenuEntries.Add(text_time);
             MenuEntries.Add(text_deduction);
             MenuEntries.Add(text_totalscore);
-            MenuEntries.Add(text2);
+            MenuEntries.Add(continueEntry);
 
         }
 

@@ -54,14 +54,14 @@ namespace DoubleVision
         {
             // Shows the passed-in text as a label. It is not selectable, so the quit entry is the
             // only real choice.
-            MenuEntry winnerEntry = new MenuEntry(Loser);
-            winnerEntry.Selectable = false;
+            MenuEntry loserEntry = new MenuEntry(Loser);
+            loserEntry.Selectable = false;
             MenuEntry quitEntry = new MenuEntry("Return to main menu");
             
-            winnerEntry.Selected += winnerEntrySelected;
+            loserEntry.Selected += loserEntrySelected;
             quitEntry.Selected += quitEntrySelected;
 
-            MenuEntries.Add(winnerEntry);
+            MenuEntries.Add(loserEntry);
             MenuEntries.Add(quitEntry);
             
             IsPopup = true;
@@ -82,7 +82,7 @@ namespace DoubleVision
 
         }
 
-        void winnerEntrySelected(object sender, EventArgs e)
+        void loserEntrySelected(object sender, EventArgs e)
         {
 
         }

@@ -86,8 +86,8 @@ namespace DoubleVision
         }
         public override void HandleInput(InputState input)
         {
-            PlayerIndex player = 0;
-            bool flag = false;
+            PlayerIndex player = PlayerIndex.One;
+            bool pressed = false;
                 // Pads are checked from One to Four, so when several press in the same frame the
                 // lowest index becomes the controlling player.
                 for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
@@ -96,24 +96,22 @@ namespace DoubleVision
 
                     // Pad A, Start, or the A key in the keyboard state at the same index counts as
                     // a press.
-                    if ( !((((input.CurrentGamePadStates[(int)i].Buttons.A == ButtonState.Pressed) || (input.CurrentKeyboardStates[(int)i].IsKeyDown(Keys.A)))
-                      || ((buttons.Start == ButtonState.Pressed)))))
+                    if (!(buttons.A == ButtonState.Pressed || input.CurrentKeyboardStates[(int)i].IsKeyDown(Keys.A) ||
+                        buttons.Start == ButtonState.Pressed))
                     {
-                        
                         continue;
                     }
 
-                    flag = true;
+                    pressed = true;
                     player = i;
                     break;
                 }
-                if (flag)
+                if (pressed)
                 {
                     // The chosen player is stored globally, adopted by this screen and locked
                     // before the popup closes.
                     DoubleVision.controllingPlayer[0] = player;
                     this.ControllingPlayer = DoubleVision.controllingPlayer[0];
-                    SignedInGamer gamer = Gamer.SignedInGamers[DoubleVision.controllingPlayer[0]];
                     DoubleVision.PlayerLocked = true;
                     OnCancel();
                 }

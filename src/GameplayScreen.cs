@@ -1933,7 +1933,7 @@ namespace DoubleVision
                     int startIndex = -1;
                     // PuzzleJunk levels are stored after all Beginner, Intermediate and Advanced
                     // levels. Their trial indices are offsets from that total.
-                    int endIndex = DoubleVision.NumberOfBeginnerLevels + DoubleVision.NumberOfIntermediateLevels + DoubleVision.NumberOfAdvancedLevels + 0;
+                    int endIndex = DoubleVision.NumberOfBeginnerLevels + DoubleVision.NumberOfIntermediateLevels + DoubleVision.NumberOfAdvancedLevels;
 
                     // Trial mode uses fixed levels per level number 0–5. Other numbers leave
                     // startIndex at -1.
@@ -1942,7 +1942,7 @@ namespace DoubleVision
                         case 0:
                             if (DoubleVision.currentGameMode == DoubleVision.game_mode.PuzzleJunk)
                             {
-                                startIndex = endIndex + 0;
+                                startIndex = endIndex;
                             }
                             else
                             {

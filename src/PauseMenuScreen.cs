@@ -125,9 +125,8 @@ namespace DoubleVision
         /// </summary>
         public override void Draw( GameTime gameTime )
         {
-            // 3 / 3 is one, so the game behind is faded by the full transition alpha; the other
-            // menus use 2 / 3.
-            ScreenManager.FadeBackBufferToBlack( TransitionAlpha * 3 / 3 );
+            // The game behind is faded by the full transition alpha; the other menus use 2 / 3.
+            ScreenManager.FadeBackBufferToBlack( TransitionAlpha );
 
             // Draw the menu entries on top of the background.
             base.Draw( gameTime );
